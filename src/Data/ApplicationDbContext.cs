@@ -15,6 +15,7 @@ namespace SyreRel.API.Data
         public DbSet<AccountingObject> AccountingObjects => Set<AccountingObject>();
         public DbSet<AccountDocument> AccountDocuments => Set<AccountDocument>();
         public DbSet<AccountTransaction> AccountTransactions => Set<AccountTransaction>();
+        public DbSet<AccountTransactionTracking> AccountTransactionsTracking => Set<AccountTransactionTracking>();
 
         public DbSet<Installment> Installments =>Set<Installment>();
         public DbSet<InstallmentPart> InstallmentParts => Set<InstallmentPart>();

@@ -43,7 +43,7 @@ public class SubsidiaryAccount : BaseAppEntity
            .Sum(t => t.Amount);
 
         // A null AccountType falls to the else branch and is read as creditor-natured.
-        if (AccountType == Common.AccountType.Debtor)
+        if (AccountType == API.Common.AccountType.Debtor)
         {
             return debitorSum - creditorSum;
         }

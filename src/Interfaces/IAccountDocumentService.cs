@@ -1,5 +1,6 @@
 using FluentValidation.Results;
 using SyreRel.API.DTOs.Requests.Accounting;
+using SyreRel.API.DTOs.Responses;
 using SyreRel.API.DTOs.Responses.Accounting;
 
 namespace SyreRel.API.Interfaces;
@@ -10,7 +11,7 @@ public interface IAccountDocumentService
     /// Returns two nullable ints along with a ValidationResult; callers should check the validation
     /// result before using the ints.
     /// </summary>
-    Task<(int?, int?, ValidationResult)> CreateAccountDocumentAsync(CreateAccountDocumentDto request);
+    Task<(int? accountDocumentId, int? accountDocumentCode, ValidationResult validationResult)> CreateAccountDocumentAsync(CreateAccountDocumentDto request);
 
     /// <summary>
     /// Deletes the document tied to a sales invoice, looked up by the invoice id rather than the

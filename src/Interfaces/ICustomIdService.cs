@@ -12,4 +12,9 @@ public interface ICustomIdService
     /// </summary>
     ValueTask<int> GetNewAccountingPersonId(int appId);
     ValueTask<int> GetNewAccountingObjectId(int appId);
+    /// <summary>
+    /// Gives customId to the accounting objects that share the lowest duplicated number within
+    /// their document's app.
+    /// </summary>
+    Task SetAccountingObjectCustomId(int? customId);
 }

@@ -4,7 +4,7 @@ using SyreRel.API.Helpers;
 using SyreRel.API.Helpers.PagedList;
 using SyreRel.Api.DTOs;
 using SyreRel.Api.DTOs.Requests.Material;
-using AlbenorTeb.Application.DTOs.Responses.Material;
+using SyreRel.API.DTOs.Responses.Material;
 
 namespace SyreRel.API.Interfaces;
 

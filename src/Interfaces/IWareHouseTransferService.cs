@@ -6,7 +6,6 @@ using SyreRel.API.DTOs.Responses.WareHouseTransfer;
 using SyreRel.API.Entities.AccountingObjects.Warehouses;
 using SyreRel.API.Helpers.PagedList;
 using SyreRel.Api.DTOs.Requests.WareHouseTransfer;
-using AlbenorTeb.Application.DTOs.Requests.WareHouseTransfer;
 
 namespace SyreRel.API.Interfaces;
 

@@ -1,9 +1,8 @@
 using SyreRel.API.DTOs.Requests.WareHouse;
 using SyreRel.API.Entities.AccountingObjects.Warehouses;
 using SyreRel.Api.DTOs.Requests.Material;
-using SyreRel.Api.DTOs.Requests.WareHouse;
-using AlbenorTeb.Application.DTOs.Requests.Material;
-using AlbenorTeb.Application.DTOs.Responses.WareHouse;
+using SyreRel.API.DTOs.Requests.Material;
+using SyreRel.API.DTOs.Responses.WareHouse;
 
 namespace SyreRel.Api.Interfaces;
 

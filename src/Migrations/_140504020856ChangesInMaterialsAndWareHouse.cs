@@ -8,6 +8,11 @@ namespace SyreRel.API.Migrations
     public partial class _140504020856ChangesInMaterialsAndWareHouse : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Foreign keys that reference the tables removed below are dropped first; SQL Server

@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using SyreRel.API.Common;
 using SyreRel.API.Data.Repository;
 using SyreRel.API.DTOs.Requests.Accounting;
+using SyreRel.API.DTOs.Responses;
 using SyreRel.API.DTOs.Responses.Accounting;
 using SyreRel.API.Entities;
 using SyreRel.API.Entities.AccountingObjects.Materials;

@@ -33,6 +33,26 @@ public class CustomIdService : ICustomIdService
         return lastObj.Value + 1;
     }
 
+    public async Task SetAccountingObjectCustomId(int? customId)
+    {
+        var duplicate = await (from x in accRepo.Query
+                join y in repo.Query on x.DocumentId equals y.Id
+                group x by new { x.CustomId, y.AppId }
+                into g
+                where g.Count() > 1
+                orderby g.Key.CustomId
+                select g.Key).FirstOrDefaultAsync();
+        if (duplicate is null)
+            return;
+
+        var objects = await (from x in accRepo.Query
+            join y in repo.Query on x.DocumentId equals y.Id
+            where y.AppId == duplicate.AppId && x.CustomId == duplicate.CustomId
+            select x).ToListAsync();
+        objects.ForEach(x => x.CustomId = customId);
+        await accRepo.SaveChangesAsync();
+    }
+
     /// <summary>
     /// Document numbers restart at 1 in each financial year.
     /// </summary>

@@ -49,7 +49,7 @@ public class FinancialYearService : IFinancialYearService
             IsActive = true,
         };
 
-        await repo.AddAsync(fyear, shouldSave: true);
+        await repo.AddAsync(fyear, saveNow: true);
         return fyear.Id;
     }
 }

@@ -3,16 +3,13 @@ using Microsoft.EntityFrameworkCore;
 using SyreRel.API.Common;
 using SyreRel.API.Data;
 using SyreRel.API.DTOs.Responses.MaterialInsuranceAmount;
-using SyreRel.API.Entities.AccountingObjects.Insurances;
 using SyreRel.API.Extensions;
 using SyreRel.API.Interfaces;
-using SyreRel.API.Utilities;
 using SyreRel.Api.DTOs.Requests.Material;
 using SyreRel.Api.DTOs.Requests.MaterialInsuranceAmount;
 using SyreRel.Api.Interfaces;
 using SyreRel.API.Exceptions;
 using Mapster;
-using SyreRel.API.DTOs.Responses.ComputingDoctorServiceAmount;
 
 namespace SyreRel.API.Services;
 public class MaterialInsuranceAmountService(ApplicationDbContext context,

@@ -8,9 +8,9 @@ using SyreRel.API.Exceptions;
 using SyreRel.API.Helpers.PagedList;
 using SyreRel.API.Interfaces;
 using SyreRel.Api.Interfaces;
-using VelraNo.Application.DTOs.Responses.Material;
+using SyreRel.API.DTOs.Responses.Material;
 using SyreRel.API.Data;
-using SyreRel.API.Extentions;
+using SyreRel.API.Extensions;
 using SyreRel.API.Entities.AccountingObjects.Warehouses;
 using SyreRel.API.Helpers;
 

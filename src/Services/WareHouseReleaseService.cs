@@ -11,7 +11,7 @@ using SyreRel.API.Exceptions;
 using SyreRel.API.Extensions;
 using SyreRel.API.Helpers.PagedList;
 using SyreRel.API.Interfaces;
-using AlbenorTeb.Application.DTOs.Requests.Material;
+using SyreRel.API.DTOs.Requests.Material;
 
 namespace SyreRel.API.Services;
 

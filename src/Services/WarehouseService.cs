@@ -7,10 +7,9 @@ using SyreRel.API.DTOs.Requests.WareHouse;
 using SyreRel.API.Entities.AccountingObjects.Warehouses;
 using SyreRel.API.Exceptions;
 using SyreRel.Api.DTOs.Requests.Material;
-using SyreRel.Api.DTOs.Requests.WareHouse;
 using SyreRel.Api.Interfaces;
-using AlbenorTeb.Application.DTOs.Requests.Material;
-using AlbenorTeb.Application.DTOs.Responses.WareHouse;
+using SyreRel.API.DTOs.Requests.Material;
+using SyreRel.API.DTOs.Responses.WareHouse;
 
 namespace SyreRel.Api.Services;
 

@@ -11,5 +11,10 @@ namespace SyreRel.API.Data.Migrations
     [Migration("20240605093804_init")]
     public partial class init : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
     }
 }

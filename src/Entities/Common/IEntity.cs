@@ -10,4 +10,9 @@ namespace SyreRel.API.Entities.Common
         public DateTime CreateDate { get; set; }
         public bool IsDelete { get; set; }
     }
+
+    /// <summary>
+    /// Marks the types that a repository serves.
+    /// </summary>
+    public interface IEntity;
 }

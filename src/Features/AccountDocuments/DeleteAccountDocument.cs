@@ -43,10 +43,10 @@ public static class DeleteAccountDocument
                     if (accountDocument.Type == DocumentType.Automatic && !fromApp)
                         return BadRequest("سند های اتوماتیک قابل حذف نیستند");
 
-                    await transactionRepo.RemoveRangeAsync(accountDocument.Transactions, commit: false);
-                    await installmentPartRepo.RemoveRangeAsync(accountDocument.InstallmentsParts, commit: false);
-                    await checkRepo.RemoveRangeAsync(accountDocument.Checks, commit: false);
-                    await repo.RemoveAsync(accountDocument, commit: true);
+                    await transactionRepo.RemoveRangeAsync(accountDocument.Transactions, saveNow: false);
+                    await installmentPartRepo.RemoveRangeAsync(accountDocument.InstallmentsParts, saveNow: false);
+                    await checkRepo.RemoveRangeAsync(accountDocument.Checks, saveNow: false);
+                    await repo.RemoveAsync(accountDocument, saveNow: true);
 
                     return Ok("اطلاعات با موفقیت حذف گردید");
                 })

@@ -6,7 +6,6 @@ using SyreRel.API.Abstractions;
 using SyreRel.API.Common;
 using SyreRel.API.Data.Repository;
 using SyreRel.API.Entities;
-using SyreRel.API.Infrastructure.Exceptions;
 using SyreRel.API.Interfaces;
 
 namespace SyreRel.API.Features.AccountDocuments;

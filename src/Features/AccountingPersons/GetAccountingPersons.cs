@@ -92,7 +92,7 @@ namespace SyreRel.API.Features.AccountingPersons
 
                     // Paging runs last, after scope, sort and filters, so page numbers count only
                     // matching rows.
-                    var response = await q.ToPagedList<AccountingPerson, Response>(pageNumber: request.PageNumber, pageSize: request.PageSize);
+                    var response = await q.ToPagedList<AccountingPerson, Response>(page: request.PageNumber, pageSize: request.PageSize);
                     return Ok(response);
                 }).RequireAuthorization().WithTags("Accounting Persons");
             }

@@ -37,7 +37,7 @@ public static class CreateGeneralAccountGroup
                 // and never from the request.
                 data.AppId = appId;
                 await repo.AddAsync(data, true);
-                return Ok(new ap<int>(data.Id));
+                return Ok(new AppResponse<int>(data.Id));
             })
             .RequireAuthorization()
             .WithTags("General Accounts Groups");

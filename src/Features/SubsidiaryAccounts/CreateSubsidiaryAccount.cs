@@ -54,7 +54,7 @@ public static class CreateSubsidiaryAccount
                 var subAcc = request.Adapt<SubsidiaryAccount>();
                 subAcc.AppId = appManager.GetAppId();
                 await repo.AddAsync(subAcc, true);
-                return Ok(new SuccessResponse<int>(subAcc.Id));
+                return Ok(new AppResponse<int>(subAcc.Id));
             }).RequireAuthorization().WithTags("Subsidiary Accounts");
         }
     }

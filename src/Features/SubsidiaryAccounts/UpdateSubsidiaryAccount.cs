@@ -87,7 +87,7 @@ public static class UpdateSubsidiaryAccount
 
                         await repo.UpdateAsync(sAccount, true);
 
-                        return Ok(new BaseResponse<int>(sAccount.Id));
+                        return Ok(new AppResponse<int>(sAccount.Id));
                     })
                 .WithTags("Subsidiary Accounts")
                 .RequireAuthorization();

@@ -1,6 +1,4 @@
 using SyreRel.API.Common;
-using SyreRel.API.Entities.AccountingObjects.Organization;
-using SyreRel.API.Entities.AccountingObjects.Person;
 using SyreRel.API.Entities.Common;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,5 +1,4 @@
 using SyreRel.API.Common;
-using SyreRel.API.Entities.AccountingObjects.Organization;
 using SyreRel.API.Entities.AccountingObjects.Warehouses;
 using SyreRel.API.Entities.Common;
 using System.ComponentModel.DataAnnotations;

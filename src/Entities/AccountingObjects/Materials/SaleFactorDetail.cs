@@ -1,4 +1,3 @@
-using SyreRel.API.Entities.AccountingObjects.Organization;
 using SyreRel.API.Entities.Common;
 
 namespace SyreRel.API.Entities.AccountingObjects.Materials;

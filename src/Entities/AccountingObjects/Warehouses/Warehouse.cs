@@ -1,5 +1,4 @@
 using SyreRel.API.Entities.AccountingObjects.Materials;
-using SyreRel.API.Entities.AccountingObjects.Organization;
 using SyreRel.API.Entities.Common;
 
 namespace SyreRel.API.Entities.AccountingObjects.Warehouses

@@ -1,7 +1,5 @@
 using SyreRel.API.Common;
-using SyreRel.API.Entities.AccountingObjects.Additions;
 using SyreRel.API.Entities.AccountingObjects.Materials;
-using SyreRel.API.Entities.AccountingObjects.Organization;
 using SyreRel.API.Entities.Common;
 
 namespace SyreRel.API.Entities.AccountingObjects.Warehouses;

@@ -1,0 +1,6 @@
+namespace SyreRel.API.Common.Model;
+
+/// <summary>
+/// Carries the id of a new or edited row.
+/// </summary>
+public record AppResponse<T>(T Id);

@@ -1,0 +1,6 @@
+namespace SyreRel.API.DTOs.Requests;
+
+/// <summary>
+/// درخواست پایه
+/// </summary>
+public record BaseSyreRelRequest;

@@ -1,0 +1,37 @@
+using SyreRel.API.Entities.Common;
+
+namespace SyreRel.Api.DTOs.Requests.MaterialUnitType;
+
+public class CreateMaterialUnitTypeRequest : BaseCenterDto
+{
+    public string Title { get; set; } = string.Empty;
+    public string? Comment { get; set; }
+    /// <summary>
+    /// The main unit when this is a sub-unit; null for a root.
+    /// </summary>
+    public int? ParentId { get; set; }
+    public decimal? DefaultConversionRate { get; set; }
+}
+
+public class UpdateMaterialUnitTypeRequest : CreateMaterialUnitTypeRequest
+{
+    public int Id { get; set; }
+}
+
+public class GetMaterialUnitTypeResponse
+{
+    public int Id { get; set; }
+    public string Title { get; set; } = string.Empty;
+    public string? Comment { get; set; }
+    public int? ParentId { get; set; }
+    public decimal? DefaultConversionRate { get; set; }
+    public bool IsDelete { get; set; }
+    public List<GetMaterialUnitTypeResponse> Children { get; set; } = [];
+}
+
+public class GetMaterialUnitTypeSelectListResponse
+{
+    public int Id { get; set; }
+    public string Title { get; set; } = string.Empty;
+    public List<GetMaterialUnitTypeSelectListResponse> Children { get; set; } = [];
+}

@@ -1,0 +1,5 @@
+namespace SyreRel.API.DTOs.Requests.WareHouseTransfer;
+
+public class UpdateWarehouseTransferDto;
+
+public class GetWareHouseTransferParams;

@@ -1,0 +1,3 @@
+namespace SyreRel.API.DTOs.Responses;
+
+public class SelectListResponseDto;

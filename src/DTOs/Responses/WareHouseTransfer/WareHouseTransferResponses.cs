@@ -1,0 +1,5 @@
+namespace SyreRel.API.DTOs.Responses.WareHouseTransfer;
+
+public class GetWarehouseTransferResponse;
+
+public class GetWarehouseTransferByIdResponse;
