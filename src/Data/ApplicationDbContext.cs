@@ -1,7 +1,9 @@
 using Microsoft.EntityFrameworkCore;
+using SyreRel.API.Common;
 using SyreRel.API.Entities;
 using SyreRel.API.Entities.AccountingObjects.Materials;
 using SyreRel.API.Entities.AccountingObjects.Warehouses;
+using SyreRel.API.Helpers;
 
 namespace SyreRel.API.Data
 {
@@ -70,6 +72,29 @@ namespace SyreRel.API.Data
             // Properties is mapped as columns of the SubsidiaryAccount table and has no key of its
             // own.
             builder.Entity<SubsidiaryAccount>().ComplexProperty(x => x.Properties);
+
+            // Shared chart-of-accounts rows (null AppId) that automatic documents post to, see
+            // AccountingHelper. Their ids are the account codes, so generated ids start above the
+            // codes: two digits for groups, four for general accounts, and the reserved subsidiary
+            // ids up to AccountingConstants.MaxReservedSubsidiaryNumberTypeId.
+            var seedDate = new DateTime(2024, 1, 1);
+            builder.Entity<GeneralAccountGroup>().Property(x => x.Id).HasIdentityOptions(startValue: 100);
+            builder.Entity<GeneralAccount>().Property(x => x.Id).HasIdentityOptions(startValue: 10000);
+            builder.Entity<SubsidiaryAccount>().Property(x => x.Id)
+                .HasIdentityOptions(startValue: AccountingConstants.MaxReservedSubsidiaryNumberTypeId + 1);
+            builder.Entity<GeneralAccountGroup>().HasData(
+                new GeneralAccountGroup { Id = AccountingGroupCodes.CurrentAssets, Title = "دارایی های جاری", AccountType = GeneralAccountGroupType.BalanceSheet, CreateDate = seedDate },
+                new GeneralAccountGroup { Id = AccountingGroupCodes.OperatingExpenses, Title = "هزینه های عملیاتی", AccountType = GeneralAccountGroupType.ProfitAndLoss, CreateDate = seedDate });
+            builder.Entity<GeneralAccount>().HasData(
+                new GeneralAccount { Id = 1104, GeneralNumber = 1104, Title = "موجودی کالا", GroupId = AccountingGroupCodes.CurrentAssets, AccountType = AccountType.Debtor, CreateDate = seedDate },
+                new GeneralAccount { Id = 6101, GeneralNumber = 6101, Title = "هزینه مواد مصرفی", GroupId = AccountingGroupCodes.OperatingExpenses, AccountType = AccountType.Debtor, CreateDate = seedDate });
+            // Complex properties cannot be seeded, so these rows leave Properties to the column
+            // defaults.
+            foreach (var property in typeof(SubsidiaryProperties).GetProperties())
+                builder.Entity<SubsidiaryAccount>().ComplexProperty(x => x.Properties).Property(property.Name).HasDefaultValue(false);
+            builder.Entity<SubsidiaryAccount>().HasData(
+                new { Id = AccountingHelper.InventorySubId, SubNumber = 1, Title = "موجودی انبار", GeneralAccountId = 1104, AccountType = (AccountType?)AccountType.Debtor, CreateDate = seedDate, IsDelete = false },
+                new { Id = AccountingHelper.ConsumedMaterialsCostSubId, SubNumber = 1, Title = "مواد مصرفی", GeneralAccountId = 6101, AccountType = (AccountType?)AccountType.Debtor, CreateDate = seedDate, IsDelete = false });
 
             // Payments are stored as a JSON column named "Payments" on the Installment row, not as
             // a separate table, and the nested Payments collection is serialized inside that same
