@@ -119,7 +119,7 @@ public class AccountDocumentService(IValidator<CreateAccountDocumentDto> validat
 
     public async Task DeleteAccountDocumentByFactorIdAsync(int factorId)
     {
-        var res = await saleFactorRepo.QueryAsNoTracking
+        var res = await saleFactorRepo.Query
             .FirstOrDefaultAsync(x => x.Pharmacy == true && x.Id == factorId);
 
         if (res == null) throw new BadRequestException("اطلاعات درخواستی یافت نشد");
@@ -127,18 +127,19 @@ public class AccountDocumentService(IValidator<CreateAccountDocumentDto> validat
 
 
         res.AccountDocumentId = null;
-
+        await saleFactorRepo.SaveChangesAsync();
     }
 
     public async Task DeleteAccountDocumentAsync(int AccountDocumentId)
     {
         var appId = appManager.GetAppId();
 
-        var res = await AccountDocuments.QueryAsNoTracking
+        var res = await AccountDocuments.Query
            .FirstOrDefaultAsync(x => x.Id == AccountDocumentId && x.AppId == appId);
 
         if (res == null) throw new BadRequestException("اطلاعات درخواستی یافت نشد");
         res.IsDelete = true;
+        await AccountDocuments.SaveChangesAsync();
     }
 
     public async Task<GetAccountingPersonByIdResponse?> GetAccountingPersonByIdAsync(GetAccountingPersonByIdRequest request)
