@@ -1,0 +1,115 @@
+using System.Net.Http.Json;
+using Microsoft.EntityFrameworkCore;
+using SyreRel.API.Common;
+using SyreRel.API.Entities;
+using SyreRel.API.Helpers;
+
+namespace SyreRel.API.Tests;
+
+[Collection(ApiCollection.Name)]
+public class AccountingObjectTests(ApiFactory factory)
+{
+    private const string FixRoute = "/api/AccountingObject/FixCustomId/9DB6B97F-F0DF-42E1-A8EE-3990D33D9596";
+
+    private Task<int> AccountingObject(int appId, int? customId = null, int documentId = 0) => factory.WithContext(async c =>
+    {
+        var accountingObject = new AccountingObject { AppId = appId, Name = "o", CustomId = customId, DocumentId = documentId };
+        c.Add(accountingObject);
+        await c.SaveChangesAsync();
+        return accountingObject.Id;
+    });
+
+    /// <summary>
+    /// A balanced document with the object on the debit line; answers the document id.
+    /// </summary>
+    private static async Task<int> PostDocument(HttpClient client, int objectId, long amount, int objectSide)
+    {
+        var document = new
+        {
+            description = "d",
+            transactions = new object[]
+            {
+                new { amount, subsidiaryAccountId = AccountingHelper.InventorySubId, transactionType = objectSide, accountingObjectId = objectId },
+                new { amount, subsidiaryAccountId = AccountingHelper.ConsumedMaterialsCostSubId, transactionType = 3 - objectSide }
+            }
+        };
+        var (status, data, errors, _) = await (await client.PostAsJsonAsync("/api/AccountDocument", document)).Read();
+        Assert.True(status == 200, string.Join(",", errors));
+        return data.GetProperty("accountDocumentId").GetInt32();
+    }
+
+    [Fact]
+    public async Task Balance_is_debits_less_credits_and_a_used_object_is_kept()
+    {
+        var appId = ApiFactory.NewAppId();
+        var client = factory.ClientFor(appId);
+        var objectId = await AccountingObject(appId);
+        await PostDocument(client, objectId, 500, (int)AccountTransactionType.Debtor);
+        await PostDocument(client, objectId, 120, (int)AccountTransactionType.Creditor);
+
+        var (_, data, _, _) = await (await client.GetAsync($"/api/AccountingObject/{objectId}/Balance")).Read();
+        Assert.Equal(380, data.GetProperty("balance").GetInt64());
+        var (_, otherData, _, _) = await (await factory.ClientFor(ApiFactory.NewAppId()).GetAsync($"/api/AccountingObject/{objectId}/Balance")).Read();
+        Assert.Equal(0, otherData.GetProperty("balance").GetInt64());
+
+        Assert.Equal(["این حساب در اسناد حسابداری استفاده شده و قابل حذف نمی باشد"], (await (await client.DeleteAsync($"/api/AccountingObject/{objectId}")).Read()).Errors);
+    }
+
+    [Fact]
+    public async Task Delete_removes_the_object_with_its_subsidiary_links()
+    {
+        var appId = ApiFactory.NewAppId();
+        var objectId = await AccountingObject(appId);
+        await factory.WithContext(async c =>
+        {
+            c.Add(new AccountingObjectSubsidiaryAccount { AccountingObjectId = objectId, SubsidiaryAccountId = AccountingHelper.InventorySubId });
+            return await c.SaveChangesAsync();
+        });
+
+        Assert.Equal(["اطلاعات درخواستی یافت نشد"], (await (await factory.ClientFor(ApiFactory.NewAppId()).DeleteAsync($"/api/AccountingObject/{objectId}")).Read()).Errors);
+        Assert.Equal(200, (await (await factory.ClientFor(appId).DeleteAsync($"/api/AccountingObject/{objectId}")).Read()).Status);
+        Assert.False(await factory.WithContext(c => c.Set<AccountingObjectSubsidiaryAccount>().AnyAsync(x => x.AccountingObjectId == objectId)));
+        Assert.False(await factory.WithContext(c => c.AccountingObjects.AnyAsync(x => x.Id == objectId)));
+    }
+
+    [Fact]
+    public async Task Fix_up_renumbers_objects_that_share_a_number_within_an_app()
+    {
+        var appId = ApiFactory.NewAppId();
+        var client = factory.ClientFor(appId);
+        var documentObject = await AccountingObject(appId, 40);
+        var documentId = await PostDocument(client, documentObject, 10, 1);
+        await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == documentObject).ExecuteUpdateAsync(s => s.SetProperty(x => x.DocumentId, documentId)));
+        // Two objects (of two apps, as the unique index allows) whose documents belong to one app.
+        var first = await AccountingObject(appId, 41, documentId);
+        var second = await AccountingObject(ApiFactory.NewAppId(), 41, documentId);
+        await PostDocument(client, first, 10, 1);
+        await factory.WithContext(async c =>
+        {
+            c.Add(new AccountTransaction { AccountDocumentId = documentId, SubsidiaryAccountId = AccountingHelper.InventorySubId, AccountingObjectId = second, CustomId = 41, Amount = 10 });
+            return await c.SaveChangesAsync();
+        });
+
+        Assert.True((await factory.CreateClient().GetAsync(FixRoute)).IsSuccessStatusCode);
+
+        var numbers = await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == first || x.AccountingObjectId == second).Select(x => x.CustomId).ToListAsync());
+        Assert.Equal([42, 42], numbers);
+        Assert.Equal([42, 42], await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == first || x.Id == second).Select(x => x.CustomId).ToListAsync()));
+    }
+
+    [Fact]
+    public async Task Fix_up_changes_nothing_without_duplicates()
+    {
+        var appId = ApiFactory.NewAppId();
+        var client = factory.ClientFor(appId);
+        var objectId = await AccountingObject(appId, 7);
+        var documentId = await PostDocument(client, objectId, 10, 1);
+        await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == objectId).ExecuteUpdateAsync(s => s.SetProperty(x => x.DocumentId, documentId)));
+        await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == objectId).ExecuteUpdateAsync(s => s.SetProperty(x => x.CustomId, 7)));
+
+        Assert.True((await factory.CreateClient().GetAsync(FixRoute)).IsSuccessStatusCode);
+
+        Assert.Equal([7], await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == objectId).Select(x => x.CustomId).ToListAsync()));
+        Assert.Equal(7, await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == objectId).Select(x => x.CustomId).SingleAsync()));
+    }
+}
