@@ -90,7 +90,7 @@ public class MaterialService : IMaterialService
 
         var entities = await query.AsNoTracking().ToListAsync(); 
 
-        var result = entities.Adapt<IQueryable<MaterialsResponse>>();
+        var result = entities.Adapt<List<MaterialsResponse>>().AsQueryable();
 
         // The lookups run one at a time, each awaited in turn, because a single DbContext does not
         // support concurrent operations.
@@ -265,7 +265,7 @@ public class MaterialService : IMaterialService
             query = query.Where(x => x.Material.Name.Contains(model.Name));
         }
 
-        var all = await query.ToListAsync();
+        var all = await query.AsNoTracking().ToListAsync();
 
         // One department can have several storerooms holding the same material. Only one row per
         // material is kept, and its InventoryCount is replaced with the sum over all of that

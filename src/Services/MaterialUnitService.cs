@@ -96,10 +96,6 @@ namespace SyreRel.API.Services
             if (materialUnitType == null)
                 throw new BadRequestException("اطلاعات واحد کالا یافت نشد");
 
-            // Remove only marks the entity for deletion; nothing is written unless
-            // SaveChangesAsync runs, so the checks below throwing first leaves the row in place.
-            context.MaterialUnitTypes.Remove(materialUnitType);
-
             // Children and Materials are loaded by the Include calls above; without them these
             // checks would always see empty collections.
             if (materialUnitType.Children.Any())
@@ -108,6 +104,9 @@ namespace SyreRel.API.Services
             if (materialUnitType.Materials.Any())
                 throw new BadRequestException("اطلاعات این واحد کالا در کدینگ خدمات استفاده شده و قابل حذف نمی باشد");
 
+            // Removed only after the checks: materials hold the unit through a restricted key, so
+            // removing it first would fail before the checks could answer.
+            context.MaterialUnitTypes.Remove(materialUnitType);
             await context.SaveChangesAsync();
         }
 

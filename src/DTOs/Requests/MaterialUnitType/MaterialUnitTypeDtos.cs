@@ -18,7 +18,10 @@ public class UpdateMaterialUnitTypeRequest : CreateMaterialUnitTypeRequest
     public int Id { get; set; }
 }
 
-public class GetMaterialUnitTypeResponse
+/// <summary>
+/// A unit type of the tree; roots carry their children in GetMaterialUnitTypeResponse.
+/// </summary>
+public class GetMaterialUnitTypeChildResponse
 {
     public int Id { get; set; }
     public string Title { get; set; } = string.Empty;
@@ -26,12 +29,20 @@ public class GetMaterialUnitTypeResponse
     public int? ParentId { get; set; }
     public decimal? DefaultConversionRate { get; set; }
     public bool IsDelete { get; set; }
-    public List<GetMaterialUnitTypeResponse> Children { get; set; } = [];
 }
 
-public class GetMaterialUnitTypeSelectListResponse
+public class GetMaterialUnitTypeResponse : GetMaterialUnitTypeChildResponse
+{
+    public List<GetMaterialUnitTypeChildResponse> Children { get; set; } = [];
+}
+
+public class GetMaterialUnitTypeSelectListItem
 {
     public int Id { get; set; }
     public string Title { get; set; } = string.Empty;
-    public List<GetMaterialUnitTypeSelectListResponse> Children { get; set; } = [];
+}
+
+public class GetMaterialUnitTypeSelectListResponse : GetMaterialUnitTypeSelectListItem
+{
+    public List<GetMaterialUnitTypeSelectListItem> Children { get; set; } = [];
 }
