@@ -41,7 +41,6 @@ public class WareHouseReleaseService : IWareHouseReleaseService
             transaction = await _context.Database.BeginTransactionAsync();
 
         var data = request.Adapt<WareHouseRelease>();
-        data.TotalAmount = data.Items.Sum(x => x.TotalPrice);
 
         _context.WareHouseReleases.Add(data);
 
@@ -51,6 +50,7 @@ public class WareHouseReleaseService : IWareHouseReleaseService
 
         // محاسبه قیمت کالاهای خروجی
         var materialCost = await CalcMaterialCostForWareHouseReleaseAsync(request.Materials, request.OfficeId,request.ClinicId);
+        data.TotalAmount = materialCost;
         
         foreach (var item in request.Materials)
         {
@@ -95,7 +95,7 @@ public class WareHouseReleaseService : IWareHouseReleaseService
     {
         await ValidateAsync(request);
 
-        var data = await _context.WareHouseReleases.FirstOrDefaultAsync(x => x.Id == request.Id);
+        var data = await _context.WareHouseReleases.Include(x => x.Items).FirstOrDefaultAsync(x => x.Id == request.Id);
         if (data is null) throw new BadRequestException("اطلاعات درخواستی یافت نشد");
 
         // A release linked to a voucher cannot be edited. The voucher has to be removed first so

@@ -285,7 +285,7 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
         if (anyAsset)
             throw new BadRequestException("جهت ویرایش ابتدا اقدام به حذف  رسید انبار کنید");
 
-        var any = await context.WarehouseRotations.AnyAsync(x => x.Id == warehouseRotationId);
+        var any = await context.WareHouseReleases.AnyAsync(x => x.WarehouseRotationId == warehouseRotationId);
         if (any)
             throw new BadRequestException("جهت ویرایش ابتدا اقدام به حذف خروج از انبار کنید");
     }
