@@ -5,6 +5,8 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using SyreRel.API.Common;
 using SyreRel.API.Entities;
+using SyreRel.API.Entities.AccountingObjects.Materials;
+using SyreRel.API.Entities.AccountingObjects.Warehouses;
 using SyreRel.API.Exceptions;
 using SyreRel.API.Helpers;
 using SyreRel.API.Interfaces;
@@ -147,5 +149,29 @@ public class AccountDocumentTests(ApiFactory factory)
 
         using var otherScope = factory.ScopeFor(ApiFactory.NewAppId());
         await Assert.ThrowsAsync<BadRequestException>(() => otherScope.ServiceProvider.GetRequiredService<IAccountDocumentService>().GetAccountingPersonByIdAsync(new() { Id = personId }));
+    }
+
+    [Fact]
+    public async Task Service_unlinks_the_document_of_a_pharmacy_sale_factor()
+    {
+        var appId = ApiFactory.NewAppId();
+        var (documentId, _) = await Create(factory.ClientFor(appId), Balanced());
+        var (linked, unlinked) = await factory.WithContext(async c =>
+        {
+            var warehouse = new Warehouse { Title = "w", Comment = "c" };
+            var withDocument = new SaleFactor { Warehouse = warehouse, Pharmacy = true, AccountDocumentId = documentId };
+            var withoutDocument = new SaleFactor { Warehouse = warehouse, Pharmacy = true };
+            c.AddRange(withDocument, withoutDocument);
+            await c.SaveChangesAsync();
+            return (withDocument.Id, withoutDocument.Id);
+        });
+        using var scope = factory.ScopeFor(appId);
+        var service = scope.ServiceProvider.GetRequiredService<IAccountDocumentService>();
+
+        await service.DeleteAccountDocumentByFactorIdAsync(linked);
+
+        Assert.Null(await factory.WithContext(c => c.Set<SaleFactor>().Where(x => x.Id == linked).Select(x => x.AccountDocumentId).SingleAsync()));
+        Assert.Equal("برای این مورد سندی ثبت نشده است", (await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAccountDocumentByFactorIdAsync(unlinked))).Message);
+        Assert.Equal("اطلاعات درخواستی یافت نشد", (await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAccountDocumentByFactorIdAsync(int.MaxValue))).Message);
     }
 }
