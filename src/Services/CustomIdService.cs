@@ -35,21 +35,21 @@ public class CustomIdService : ICustomIdService
 
     public async Task SetAccountingObjectCustomId(int? customId)
     {
-        var duplicate = await (from x in accRepo.Query
-                join y in repo.Query on x.DocumentId equals y.Id
-                group x by new { x.CustomId, y.AppId }
-                into g
-                where g.Count() > 1
-                orderby g.Key.CustomId
-                select g.Key).FirstOrDefaultAsync();
+        var objects = from x in accRepo.Query
+            join y in repo.Query on x.DocumentId equals y.Id
+            select new { Object = x, y.AppId };
+        var duplicate = await objects.GroupBy(x => new { x.Object.CustomId, x.AppId })
+            .Where(g => g.Count() > 1)
+            .OrderBy(g => g.Key.CustomId)
+            .Select(g => g.Key)
+            .FirstOrDefaultAsync();
         if (duplicate is null)
             return;
 
-        var objects = await (from x in accRepo.Query
-            join y in repo.Query on x.DocumentId equals y.Id
-            where y.AppId == duplicate.AppId && x.CustomId == duplicate.CustomId
-            select x).ToListAsync();
-        objects.ForEach(x => x.CustomId = customId);
+        var duplicates = await objects.Where(x => x.AppId == duplicate.AppId && x.Object.CustomId == duplicate.CustomId)
+            .Select(x => x.Object)
+            .ToListAsync();
+        duplicates.ForEach(x => x.CustomId = customId);
         await accRepo.SaveChangesAsync();
     }
 

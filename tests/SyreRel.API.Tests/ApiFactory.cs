@@ -25,11 +25,13 @@ public class ApiFactory : WebApplicationFactory<Program>
 
     public ApiFactory()
     {
-        AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
         using var scope = Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         context.Database.EnsureDeleted();
         context.Database.EnsureCreated();
+        // Certificates that an earlier run wrote under the same app ids go too.
+        if (Directory.Exists("TaxCertificates"))
+            Directory.Delete("TaxCertificates", true);
     }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder) =>

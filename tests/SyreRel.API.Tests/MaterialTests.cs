@@ -70,7 +70,7 @@ public class MaterialTests(ApiFactory factory)
     public async Task Add_refuses_unknown_groups_foreign_sub_units_and_bad_pictures()
     {
         var (groupId, unitId, _) = await Setup();
-        var (_, otherUnitId, otherSubUnitId) = await Setup();
+        var (_, _, otherSubUnitId) = await Setup();
         using var scope = factory.ScopeFor(1);
         var service = scope.ServiceProvider.GetRequiredService<IMaterialService>();
 
@@ -79,7 +79,6 @@ public class MaterialTests(ApiFactory factory)
         Assert.Equal("کد گروه صحیح نمی باشد", await Refusal(Create(987654, unitId)));
         Assert.Equal("واحد فرعی انتخاب شده با  واحد اصلی مطابقت ندارد", await Refusal(Create(groupId, unitId, otherSubUnitId)));
         Assert.Equal("تصویر ارسال شده معتبر نمی باشد", await Refusal(Create(groupId, unitId, picture: "not base64!")));
-        Assert.NotEqual(0, otherUnitId);
     }
 
     [Fact]

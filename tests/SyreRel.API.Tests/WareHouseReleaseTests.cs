@@ -147,7 +147,8 @@ public class WareHouseReleaseTests(ApiFactory factory)
 
         await service.DeleteAccountDocumentAsync(release.Id);
         var again = await service.CreateAccountDocumentAsync(release.Id);
-        Assert.Equal((100L, AccountingHelper.ConsumedMaterialsCostSubId), ((await Document(again)).Debit, (await Document(again)).DebitSub));
+        var (againDebit, _, againDebitSub, _) = await Document(again);
+        Assert.Equal((100L, AccountingHelper.ConsumedMaterialsCostSubId), (againDebit, againDebitSub));
     }
 
     [Fact]
@@ -165,7 +166,8 @@ public class WareHouseReleaseTests(ApiFactory factory)
         {
             ClinicId = clinicId, TransfereeUserId = 8, Materials = [new() { MaterialId = materialId, Count = 3 }, new() { MaterialId = materialId, Count = 1 }]
         }, 1);
-        Assert.Equal((411L, 411L), ((await Document(documentId)).Debit, (await Document(documentId)).Credit));
+        var (transferDebit, transferCredit, _, _) = await Document(documentId);
+        Assert.Equal((411L, 411L), (transferDebit, transferCredit));
         var error = await Assert.ThrowsAsync<BadRequestException>(() => service.CalcMaterialCostForWareHouseReleaseAsync(items.Select(x => new WareHouseReleaseItemDto { MaterialId = x.MaterialId, Count = 1 }).ToList(), null, clinicId + 1));
         Assert.Equal(NoReceipt, error.Message);
     }
