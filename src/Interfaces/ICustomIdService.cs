@@ -13,8 +13,7 @@ public interface ICustomIdService
     ValueTask<int> GetNewAccountingPersonId(int appId);
     ValueTask<int> GetNewAccountingObjectId(int appId);
     /// <summary>
-    /// Gives customId to the accounting objects that share the lowest duplicated number within
-    /// their document's app.
+    /// Gives customId to the accounting objects with the given ids.
     /// </summary>
-    Task SetAccountingObjectCustomId(int? customId);
+    Task SetAccountingObjectCustomId(List<int> ids, int? customId);
 }

@@ -33,23 +33,10 @@ public class CustomIdService : ICustomIdService
         return lastObj.Value + 1;
     }
 
-    public async Task SetAccountingObjectCustomId(int? customId)
+    public async Task SetAccountingObjectCustomId(List<int> ids, int? customId)
     {
-        var objects = from x in accRepo.Query
-            join y in repo.Query on x.DocumentId equals y.Id
-            select new { Object = x, y.AppId };
-        var duplicate = await objects.GroupBy(x => new { x.Object.CustomId, x.AppId })
-            .Where(g => g.Count() > 1)
-            .OrderBy(g => g.Key.CustomId)
-            .Select(g => g.Key)
-            .FirstOrDefaultAsync();
-        if (duplicate is null)
-            return;
-
-        var duplicates = await objects.Where(x => x.AppId == duplicate.AppId && x.Object.CustomId == duplicate.CustomId)
-            .Select(x => x.Object)
-            .ToListAsync();
-        duplicates.ForEach(x => x.CustomId = customId);
+        var objects = await accRepo.Query.Where(x => ids.Contains(x.Id)).ToListAsync();
+        objects.ForEach(x => x.CustomId = customId);
         await accRepo.SaveChangesAsync();
     }
 

@@ -73,28 +73,46 @@ public class AccountingObjectTests(ApiFactory factory)
     }
 
     [Fact]
-    public async Task Fix_up_renumbers_objects_that_share_a_number_within_an_app()
+    public async Task Fix_up_gives_each_duplicate_group_of_an_app_its_own_next_number()
     {
         var appId = ApiFactory.NewAppId();
-        var client = factory.ClientFor(appId);
-        var documentObject = await AccountingObject(appId, 40);
-        var documentId = await PostDocument(client, documentObject, 10, 1);
-        await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == documentObject).ExecuteUpdateAsync(s => s.SetProperty(x => x.DocumentId, documentId)));
-        // Two objects (of two apps, as the unique index allows) whose documents belong to one app.
-        var first = await AccountingObject(appId, 41, documentId);
-        var second = await AccountingObject(ApiFactory.NewAppId(), 41, documentId);
-        await PostDocument(client, first, 10, 1);
-        await factory.WithContext(async c =>
+        var otherAppId = ApiFactory.NewAppId();
+        var (document, otherDocument) = await factory.WithContext(async c =>
         {
-            c.Add(new AccountTransaction { AccountDocumentId = documentId, SubsidiaryAccountId = AccountingHelper.InventorySubId, AccountingObjectId = second, CustomId = 41, Amount = 10 });
-            return await c.SaveChangesAsync();
+            var (d, o) = (new AccountDocument { AppId = appId }, new AccountDocument { AppId = otherAppId });
+            c.AddRange(d, o);
+            await c.SaveChangesAsync();
+            return (d.Id, o.Id);
         });
+        // Objects sharing a number belong to two apps, as the unique index allows; their documents' app makes the group.
+        (int AppId, int Number, int DocumentId)[] rows =
+        [
+            (appId, 5, document), (ApiFactory.NewAppId(), 5, document), (appId, 3, document), (ApiFactory.NewAppId(), 3, document),
+            (appId, 1, document), (otherAppId, 2, otherDocument), (ApiFactory.NewAppId(), 2, otherDocument)
+        ];
+        var ids = new List<int>();
+        foreach (var row in rows)
+        {
+            var id = await AccountingObject(row.AppId, row.Number, row.DocumentId);
+            ids.Add(id);
+            await factory.WithContext(async c =>
+            {
+                c.Add(new AccountTransaction { AccountDocumentId = row.DocumentId, SubsidiaryAccountId = AccountingHelper.InventorySubId, AccountingObjectId = id, CustomId = row.Number, Amount = 10 });
+                return await c.SaveChangesAsync();
+            });
+        }
 
         Assert.True((await factory.CreateClient().GetAsync(FixRoute)).IsSuccessStatusCode);
 
-        var numbers = await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == first || x.AccountingObjectId == second).Select(x => x.CustomId).ToListAsync());
-        Assert.Equal([42, 42], numbers);
-        Assert.Equal([42, 42], await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == first || x.Id == second).Select(x => x.CustomId).ToListAsync()));
+        var objectNumbers = await factory.WithContext(c => c.AccountingObjects.Where(x => ids.Contains(x.Id)).ToDictionaryAsync(x => x.Id, x => x.CustomId));
+        var transactionNumbers = await factory.WithContext(c => c.AccountTransactions.Where(x => ids.Contains(x.AccountingObjectId!.Value)).ToDictionaryAsync(x => x.AccountingObjectId!.Value, x => x.CustomId));
+        Assert.Equal(objectNumbers.OrderBy(x => x.Key), transactionNumbers.OrderBy(x => x.Key));
+        var n = ids.Select(id => objectNumbers[id]).ToArray();
+        Assert.Equal(n[0], n[1]);
+        Assert.Equal(n[2], n[3]);
+        Assert.Equal([6, 7], new[] { n[0], n[2] }.Order());
+        Assert.Equal(1, n[4]);
+        Assert.Equal([3, 3], n[5..]);
     }
 
     [Fact]

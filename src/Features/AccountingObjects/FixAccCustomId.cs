@@ -43,7 +43,7 @@ public static class FixAccCustomId
                                         select x.Id).ToList();
 
                                     var customId = ++maxId;
-                                    await customIdService.SetAccountingObjectCustomId(customId);
+                                    await customIdService.SetAccountingObjectCustomId(ids, customId);
                                     foreach (var id in ids)
                                     {
                                         var transactions = context.AccountTransactions.Where(x =>
