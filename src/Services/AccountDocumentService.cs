@@ -163,7 +163,7 @@ public class AccountDocumentService(IValidator<CreateAccountDocumentDto> validat
         var appId = appManager.GetAppId();
         var item = await repo.QueryAsNoTrackingSplitQuery
             .Include(x => x.Transactions)
-            .Include(x => x.Checks)
+            .Include(x => x.Checks).ThenInclude(x => x.Check)
             .Include(x => x.InstallmentsParts)
             .Include(x => x.Transactions)
             .ThenInclude(x => x.SubsidiaryAccount)

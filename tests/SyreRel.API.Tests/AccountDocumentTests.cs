@@ -118,11 +118,25 @@ public class AccountDocumentTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var (id, _) = await Create(factory.ClientFor(appId), Balanced("read me"));
+        var (plainId, _) = await Create(factory.ClientFor(appId), Balanced());
+        var due = new DateTime(2025, 3, 1);
+        await factory.WithContext(async c =>
+        {
+            c.AddRange(new[] { ("778899", 1000L), ("112233", 2500L) }.Select(x => new AccountDocumentCheck
+            {
+                AccountDocumentId = id,
+                Check = new Check { AppId = appId, CheckNumber = x.Item1, Amount = x.Item2, Bank = "Melli", IssueDate = due.AddDays(-30), DueDate = due }
+            }));
+            return await c.SaveChangesAsync();
+        });
         using var scope = factory.ScopeFor(appId);
         var service = scope.ServiceProvider.GetRequiredService<IAccountDocumentService>();
 
         var document = await service.GetAccountingDocumentByIdAsync(id);
         Assert.Equal("read me", document!.Description);
+        Assert.Equal([("112233", 2500L, "Melli", due), ("778899", 1000L, "Melli", due)],
+            document.Checks.Select(x => (x.CheckNumber, x.Amount, x.Bank, x.DueDate)).OrderBy(x => x.CheckNumber));
+        Assert.Empty((await service.GetAccountingDocumentByIdAsync(plainId))!.Checks);
         Assert.Equal(new[] { "موجودی انبار", "مواد مصرفی" }.Order(), document.Transactions.Select(x => x.SubsidiaryAccountTitle).Order());
 
         await service.DeleteAccountDocumentAsync(id);
