@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using SyreRel.API.Common;
 using SyreRel.API.Data;
 using SyreRel.API.DTOs.Responses.MaterialInsuranceAmount;
+using SyreRel.API.Entities.AccountingObjects.Materials;
 using SyreRel.API.Extensions;
 using SyreRel.API.Interfaces;
 using SyreRel.Api.DTOs.Requests.Material;
@@ -23,7 +24,9 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context,
     {
         var price = await _materialService.GetMaterialPriceAsync(new GetMaterialPriceDto
         {
-            MaterialId = calculateDto.MaterialId
+            MaterialId = calculateDto.MaterialId,
+            ClinicId = calculateDto.ClinicId,
+            OfficeId = calculateDto.OfficeId
         });
         long insuranceShareAmount = 0;
         long supplementInsuranceShareAmount = 0;
@@ -134,7 +137,9 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context,
         {
             item.Price = await _materialService.GetMaterialPriceAsync(new GetMaterialPriceDto
             {
-                MaterialId = item.MaterialId
+                MaterialId = item.MaterialId,
+                ClinicId = dto.ClinicId,
+                OfficeId = dto.OfficeId
             });
             item.WareHouseInventoryCount = await _warehouseService.InventoryInquiryByCentersAsync(item.MaterialId, dto.WareHouseId);
             if (MaterialInsuranceAmountsUsagesCounts.TryGetValue(item.Id, out int value))
@@ -183,7 +188,9 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context,
 
     private async Task<Dictionary<int, int>> GetMaterialInsuranceAmountsUsagesCountAsync()
     {
-        return new Dictionary<int, int>();
+        return await _context.Set<SaleFactorDetail>()
+            .GroupBy(x => x.MaterialInsuranceAmountId)
+            .ToDictionaryAsync(g => g.Key, g => g.Count());
     }
     #region private
     /// <summary>

@@ -222,6 +222,8 @@ public class MaterialService : IMaterialService
             item.SalePrice = await GetMaterialPriceAsync(new GetMaterialPriceDto
             {
                 MaterialId = item.MaterialId,
+                ClinicId = request.ClinicId,
+                OfficeId = request.OfficeId,
             });
             var query1 = _context.PurchaseFactorDetails.Where(x => x.MaterialId == item.MaterialId);
 

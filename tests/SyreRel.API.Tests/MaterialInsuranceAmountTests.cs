@@ -15,13 +15,14 @@ public class MaterialInsuranceAmountTests(ApiFactory factory)
     [Fact]
     public async Task Price_shares_follow_the_worked_example()
     {
-        var materialId = await WarehouseTests.Material(factory, salePrice: 1250);
+        var clinicId = ApiFactory.NewAppId();
+        var materialId = await WarehouseTests.Material(factory, salePrice: 1250, clinicId: clinicId);
         using var scope = factory.ScopeFor(1);
         var service = scope.ServiceProvider.GetRequiredService<IMaterialInsuranceAmountService>();
 
         var shares = await service.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto
         {
-            MaterialId = materialId, Count = 3,
+            MaterialId = materialId, Count = 3, ClinicId = clinicId,
             PaymentMethod = ComputingDoctorServiceAmountType.PercentageWithFixAmount, InsurancePercent = 70, InsurancePaymentCeiling = 2000,
             SupplementInsurancePaymentMethod = ComputingDoctorServiceAmountType.Percentage, SupplementInsurancePercent = 50
         });
@@ -73,5 +74,19 @@ public class MaterialInsuranceAmountTests(ApiFactory factory)
         Assert.Equal([stocked], await Materials(new GetMaterialInsuranceAmountDto { InsuranceIds = [insuranceId], CustomId = 9001 }));
         var row = Assert.Single(await service.GetAsync(new GetMaterialInsuranceAmountDto { InsuranceIds = [insuranceId], WareHouseId = warehouse.Id }));
         Assert.Equal((40L, 4m), (row.Price, row.WareHouseInventoryCount));
+
+        // A clinic's material, priced in the clinic; the row used by two sale lines comes first.
+        var clinicId = ApiFactory.NewAppId();
+        var clinicMaterial = await WarehouseTests.Material(factory, "clinic " + name, 1750, clinicId);
+        var (used, unused) = await factory.WithContext(async c =>
+        {
+            var (u, n) = (new MaterialInsuranceAmount { MaterialId = clinicMaterial, InsuranceId = clinicId, InsuranceName = "base", SupplementInsuranceName = "s" },
+                new MaterialInsuranceAmount { MaterialId = clinicMaterial, InsuranceId = clinicId + 1, InsuranceName = "base", SupplementInsuranceName = "s" });
+            c.AddRange(n, u, new SaleFactor { WareHouseId = warehouse.Id, SaleFactorDetails = [new() { MaterialInsuranceAmount = u }, new() { MaterialInsuranceAmount = u }] });
+            await c.SaveChangesAsync();
+            return (u.Id, n.Id);
+        });
+        var rows = (await service.GetAsync(new GetMaterialInsuranceAmountDto { InsuranceIds = [clinicId, clinicId + 1], ClinicId = clinicId })).ToArray();
+        Assert.Equal([(used, 2, 1750L), (unused, 0, 1750L)], rows.Select(x => (x.Id, x.UsagesCount, x.Price)));
     }
 }

@@ -121,5 +121,13 @@ public class MaterialTests(ApiFactory factory)
 
         var item = Assert.Single(await service.GetWareHouseMaterialsSelectListAsync(new GetWareHouseMaterialsParams { WareHouseId = second.Id }));
         Assert.Equal((material.Id, "syringe", 7m), (item.Id, item.Title, item.InventoryCount));
+
+        // A clinic's material on its warehouse's page, priced in that clinic.
+        var clinicId = ApiFactory.NewAppId();
+        var clinicMaterial = await service.AddAsync(Create(groupId, unitId, clinicId: clinicId));
+        var clinicWarehouse = await warehouses.AddAsync(new CreateWareHouseDto { Title = "c", Comment = "c", ClinicId = clinicId });
+        await warehouses.IncreaseMaterialInventoryCountAsync(new UpdateMaterialInventoryCountDto { WareHouseId = clinicWarehouse.Id, MaterialId = clinicMaterial.Id, SubUnitCount = 2 });
+        var clinicRow = Assert.Single((await service.GetWareHouseMaterials(new GetWareHouseMaterialsParams { WareHouseId = clinicWarehouse.Id, ClinicId = clinicId })).List);
+        Assert.Equal((clinicMaterial.Id, 2m, 300L), (clinicRow.MaterialId, clinicRow.InventoryCount, clinicRow.SalePrice));
     }
 }

@@ -16,9 +16,9 @@ public class WarehouseTests(ApiFactory factory)
     /// <summary>
     /// A material with its own unit type, put in through the context.
     /// </summary>
-    public static Task<int> Material(ApiFactory factory, string name = "gauze", long? salePrice = null) => factory.WithContext(async c =>
+    public static Task<int> Material(ApiFactory factory, string name = "gauze", long? salePrice = null, int? clinicId = null) => factory.WithContext(async c =>
     {
-        var material = new Material { Name = name, SalePrice = salePrice, MaterialUnitType = new MaterialUnitType { Title = "box" } };
+        var material = new Material { Name = name, SalePrice = salePrice, ClinicId = clinicId, MaterialUnitType = new MaterialUnitType { Title = "box" } };
         c.Add(material);
         await c.SaveChangesAsync();
         return material.Id;

@@ -6,7 +6,7 @@ namespace SyreRel.Api.DTOs.Requests.MaterialInsuranceAmount;
 /// <summary>
 /// Count units of a material under a base and a supplementary insurance; percents are 0 to 100.
 /// </summary>
-public class CalculateMaterialInsuranceAmountDto
+public class CalculateMaterialInsuranceAmountDto : BaseCenterDto
 {
     public int MaterialId { get; set; }
     public decimal Count { get; set; }
