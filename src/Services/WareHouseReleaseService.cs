@@ -118,6 +118,9 @@ public class WareHouseReleaseService : IWareHouseReleaseService
                     });
             }
 
+            // محاسبه قیمت کالاهای خروجی
+            var materialCost = await CalcMaterialCostForWareHouseReleaseAsync(request.Materials, request.OfficeId, request.ClinicId);
+
             // افزودن کالاهای جدید
             foreach (var item in request.Materials.ToList())
             {
@@ -127,13 +130,14 @@ public class WareHouseReleaseService : IWareHouseReleaseService
                     WareHouseId = request.WareHouseId,
                     SubUnitCount = item.Count,
                     WareHouseReleaseId = data.Id,
+                    UnitPrice = item.UnitPrice!.Value
                 }, false,false,false);
             }
 
             // The request is mapped onto the tracked entity only after the stock work, and the
-            // total is recomputed from the mapped items.
+            // total is the cost of the new items, as on create.
             request.Adapt(data);
-            data.TotalAmount = data.Items.Sum(x => x.TotalPrice);
+            data.TotalAmount = materialCost;
 
             var hasAutoAcc = await _wareHouseAccountDocumentService.AutoAddWareHouseReleaseAccountDocumentAsync();
             if (hasAutoAcc)

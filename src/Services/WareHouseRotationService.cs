@@ -78,7 +78,7 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
         }
 
         // speciyfing the new count in app from wareHouseMaterial tbl
-        var mappedRequest = request.Adapt<WarehouseRotation>();
+        request.Adapt(warehouseRotation);
         // Refreshes CountInApp on the stored materials from the current warehouse stock, so the
         // snapshot reflects stock at update time.
         foreach (var rotationMaterial in warehouseRotation.Materials)

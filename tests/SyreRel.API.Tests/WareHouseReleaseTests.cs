@@ -108,7 +108,13 @@ public class WareHouseReleaseTests(ApiFactory factory)
         var (clinicId, warehouseId, materialId) = await Stocked(scope.ServiceProvider);
         var release = await service.CreateAsync(Release(clinicId, warehouseId, materialId, 3));
         var firstDocument = release.AccountDocumentId!.Value;
-        var update = new UpdateWareHouseReleaseDto { Id = release.Id, ClinicId = clinicId, WareHouseId = warehouseId, ReleaserId = 4, Materials = [new() { MaterialId = materialId, Count = 5 }] };
+        var priced = await WarehouseTests.Material(factory, "priced");
+        await warehouses.IncreaseMaterialInventoryCountAsync(new UpdateMaterialInventoryCountDto { WareHouseId = warehouseId, MaterialId = priced, SubUnitCount = 2 });
+        var update = new UpdateWareHouseReleaseDto
+        {
+            Id = release.Id, ClinicId = clinicId, WareHouseId = warehouseId, ReleaserId = 4,
+            Materials = [new() { MaterialId = materialId, Count = 5 }, new() { MaterialId = priced, Count = 1, UnitPrice = 60 }]
+        };
 
         var error = await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAsync(update));
         Assert.Equal("جهت ویرایش ابتدا اقدام به حذف سند حسابداری مرتبط نمایید", error.Message);
@@ -117,13 +123,16 @@ public class WareHouseReleaseTests(ApiFactory factory)
         Assert.True((await Document(firstDocument)).Deleted);
         await service.UpdateAsync(update);
         Assert.Equal(5, await warehouses.InventoryInquiryByWareHouseAsync(materialId, warehouseId));
-        Assert.Equal([5m], (await service.GetReleaseDetailsAsync(release.Id)).Select(x => x.Count));
+        Assert.Equal(1, await warehouses.InventoryInquiryByWareHouseAsync(priced, warehouseId));
+        Assert.Equal([(5m, (long?)103), (1m, 60)], (await service.GetReleaseDetailsAsync(release.Id)).Select(x => (x.Count, x.UnitPrice)).OrderByDescending(x => x.Count));
+        Assert.Equal(573, await factory.WithContext(c => c.WareHouseReleases.Where(x => x.Id == release.Id).Select(x => x.TotalAmount).SingleAsync()));
 
-        var linked = await factory.WithContext(c => c.WareHouseReleases.Where(x => x.Id == release.Id).Select(x => x.AccountDocumentId).SingleAsync());
-        Assert.Equal(513, (await Document(linked!.Value)).Debit);
+        var linked = await service.CreateAccountDocumentForWarehouseReleaseAsync(release.Id);
+        var (debit, credit, _, _) = await Document(linked);
+        Assert.Equal((575L, 575L), (debit, credit));
         await service.DeleteAsync(release.Id);
         Assert.Equal(10, await warehouses.InventoryInquiryByWareHouseAsync(materialId, warehouseId));
-        Assert.True((await Document(linked.Value)).Deleted);
+        Assert.True((await Document(linked)).Deleted);
         Assert.False(await factory.WithContext(c => c.WareHouseReleases.AnyAsync(x => x.Id == release.Id)));
     }
 

@@ -53,8 +53,12 @@ public class WareHouseRotationTests(ApiFactory factory)
         await scope.ServiceProvider.GetRequiredService<IWarehouseService>().IncreaseMaterialInventoryCountAsync(
             new UpdateMaterialInventoryCountDto { WareHouseId = warehouseId, MaterialId = first, SubUnitCount = 5 });
         var update = Count(warehouseId, first, second);
-        var updated = await service.UpdateAsync(new UpdateWareHouseRotationDto { Id = rotation.Id, WarehouseId = warehouseId, UserId = 3, Materials = update.Materials });
-        Assert.Equal(15m, updated.Materials.Single(x => x.MaterialId == first).CountInApp);
+        update.Materials[0].CountedNumber = 12;
+        var updated = await service.UpdateAsync(new UpdateWareHouseRotationDto { Id = rotation.Id, WarehouseId = warehouseId, UserId = 3, Description = "recount", Materials = update.Materials });
+        Assert.Equal((15m, 12, 3m, 0m), updated.Materials.Where(x => x.MaterialId == first).Select(x => (x.CountInApp, x.CountedNumber, x.DeductionCount, x.AdditionCount)).Single());
+        var reread = await service.GetAsync(rotation.Id);
+        Assert.Equal("recount", reread.Description);
+        Assert.Equal([(15m, 12), (4m, 6)], reread.Materials.OrderBy(x => x.MaterialId).Select(x => (x.CountInApp, x.CountedNumber)));
 
         await service.DeleteAsync(rotation.Id);
         Assert.False(await factory.WithContext(c => c.WarehouseRotations.AnyAsync(x => x.Id == rotation.Id)));
