@@ -125,7 +125,8 @@ public class AccountDocumentService(IValidator<CreateAccountDocumentDto> validat
         if (res == null) throw new BadRequestException("اطلاعات درخواستی یافت نشد");
         if (res.AccountDocumentId == null) throw new BadRequestException("برای این مورد سندی ثبت نشده است");
 
-
+        // Deletes the document in the caller's app first; another app's document reads as not found.
+        await DeleteAccountDocumentAsync(res.AccountDocumentId.Value);
         res.AccountDocumentId = null;
         await saleFactorRepo.SaveChangesAsync();
     }

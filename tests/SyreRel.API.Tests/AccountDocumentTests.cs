@@ -97,20 +97,24 @@ public class AccountDocumentTests(ApiFactory factory)
     }
 
     [Fact]
-    public async Task Automatic_documents_need_the_from_app_header_and_permanent_ones_are_kept()
+    public async Task Automatic_documents_need_an_app_token_and_permanent_ones_are_kept()
     {
-        var client = factory.ClientFor(ApiFactory.NewAppId());
+        var appId = ApiFactory.NewAppId();
+        var client = factory.ClientFor(appId);
         var (automatic, _) = await Create(client, new { description = "a", type = (int)DocumentType.Automatic, transactions = new[] { Line(5, Debtor), Line(5, Creditor) } });
         var (permanent, _) = await Create(client, new { description = "p", status = (int)AccountDocumentStatus.Permanent, transactions = new[] { Line(5, Debtor), Line(5, Creditor) } });
         var update = new { id = automatic, description = "a2", type = (int)DocumentType.Automatic, transactions = new[] { Line(6, Debtor), Line(6, Creditor) } };
 
-        Assert.Equal(["سند های اتوماتیک قابل ویرایش نیستند"], (await (await client.PutAsJsonAsync($"/api/AccountDocument/{automatic}", update)).Read()).Errors);
-        Assert.Equal(["سند های اتوماتیک قابل حذف نیستند"], (await (await client.DeleteAsync($"/api/AccountDocument/{automatic}")).Read()).Errors);
         Assert.Equal(["اسناد حسابداری پس از قطعی شدن قابل حذف نیستند"], (await (await client.DeleteAsync($"/api/AccountDocument/{permanent}")).Read()).Errors);
 
+        // A header a caller sets itself is no token of the app.
         client.DefaultRequestHeaders.Add("FromApp", "true");
-        Assert.Equal(200, (await (await client.PutAsJsonAsync($"/api/AccountDocument/{automatic}", update)).Read()).Status);
-        Assert.Equal(200, (await (await client.DeleteAsync($"/api/AccountDocument/{automatic}")).Read()).Status);
+        Assert.Equal(["سند های اتوماتیک قابل ویرایش نیستند"], (await (await client.PutAsJsonAsync($"/api/AccountDocument/{automatic}", update)).Read()).Errors);
+        Assert.Equal(["سند های اتوماتیک قابل حذف نیستند"], (await (await client.DeleteAsync($"/api/AccountDocument/{automatic}")).Read()).Errors);
+
+        var app = factory.ClientFor(appId, fromApp: true);
+        Assert.Equal(200, (await (await app.PutAsJsonAsync($"/api/AccountDocument/{automatic}", update)).Read()).Status);
+        Assert.Equal(200, (await (await app.DeleteAsync($"/api/AccountDocument/{automatic}")).Read()).Status);
     }
 
     [Fact]
@@ -166,7 +170,7 @@ public class AccountDocumentTests(ApiFactory factory)
     }
 
     [Fact]
-    public async Task Service_unlinks_the_document_of_a_pharmacy_sale_factor()
+    public async Task Service_deletes_and_unlinks_the_document_of_a_pharmacy_sale_factor()
     {
         var appId = ApiFactory.NewAppId();
         var (documentId, _) = await Create(factory.ClientFor(appId), Balanced());
@@ -179,12 +183,16 @@ public class AccountDocumentTests(ApiFactory factory)
             await c.SaveChangesAsync();
             return (withDocument.Id, withoutDocument.Id);
         });
+        using var otherScope = factory.ScopeFor(ApiFactory.NewAppId());
+        await Assert.ThrowsAsync<BadRequestException>(() => otherScope.ServiceProvider.GetRequiredService<IAccountDocumentService>().DeleteAccountDocumentByFactorIdAsync(linked));
+        Assert.Equal(documentId, await factory.WithContext(c => c.Set<SaleFactor>().Where(x => x.Id == linked).Select(x => x.AccountDocumentId).SingleAsync()));
+
         using var scope = factory.ScopeFor(appId);
         var service = scope.ServiceProvider.GetRequiredService<IAccountDocumentService>();
-
         await service.DeleteAccountDocumentByFactorIdAsync(linked);
 
         Assert.Null(await factory.WithContext(c => c.Set<SaleFactor>().Where(x => x.Id == linked).Select(x => x.AccountDocumentId).SingleAsync()));
+        Assert.True(await factory.WithContext(c => c.AccountDocuments.Where(x => x.Id == documentId).Select(x => x.IsDelete).SingleAsync()));
         Assert.Equal("برای این مورد سندی ثبت نشده است", (await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAccountDocumentByFactorIdAsync(unlinked))).Message);
         Assert.Equal("اطلاعات درخواستی یافت نشد", (await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAccountDocumentByFactorIdAsync(int.MaxValue))).Message);
     }

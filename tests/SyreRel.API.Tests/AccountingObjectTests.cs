@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http.Json;
 using Microsoft.EntityFrameworkCore;
 using SyreRel.API.Common;
@@ -102,7 +103,8 @@ public class AccountingObjectTests(ApiFactory factory)
             });
         }
 
-        Assert.True((await factory.CreateClient().GetAsync(FixRoute)).IsSuccessStatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await factory.CreateClient().GetAsync(FixRoute)).StatusCode);
+        Assert.True((await factory.ClientFor(ApiFactory.NewAppId()).GetAsync(FixRoute)).IsSuccessStatusCode);
 
         var objectNumbers = await factory.WithContext(c => c.AccountingObjects.Where(x => ids.Contains(x.Id)).ToDictionaryAsync(x => x.Id, x => x.CustomId));
         var transactionNumbers = await factory.WithContext(c => c.AccountTransactions.Where(x => ids.Contains(x.AccountingObjectId!.Value)).ToDictionaryAsync(x => x.AccountingObjectId!.Value, x => x.CustomId));
@@ -125,7 +127,7 @@ public class AccountingObjectTests(ApiFactory factory)
         await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == objectId).ExecuteUpdateAsync(s => s.SetProperty(x => x.DocumentId, documentId)));
         await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == objectId).ExecuteUpdateAsync(s => s.SetProperty(x => x.CustomId, 7)));
 
-        Assert.True((await factory.CreateClient().GetAsync(FixRoute)).IsSuccessStatusCode);
+        Assert.True((await client.GetAsync(FixRoute)).IsSuccessStatusCode);
 
         Assert.Equal([7], await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == objectId).Select(x => x.CustomId).ToListAsync()));
         Assert.Equal(7, await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == objectId).Select(x => x.CustomId).SingleAsync()));

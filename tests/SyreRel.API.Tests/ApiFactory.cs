@@ -43,19 +43,21 @@ public class ApiFactory : WebApplicationFactory<Program>
     /// </summary>
     public static int NewAppId() => Interlocked.Increment(ref _nextAppId);
 
-    public HttpClient ClientFor(int appId)
+    public HttpClient ClientFor(int appId, bool fromApp = false)
     {
         var client = CreateClient();
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token(appId));
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Token(appId, fromApp));
         return client;
     }
 
-    private string Token(int appId)
+    private string Token(int appId, bool fromApp)
     {
         var key = Services.GetRequiredService<IConfiguration>()["Jwt:Key"]!;
+        var identity = new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, appId.ToString())]);
+        if (fromApp) identity.AddClaim(new Claim("FromApp", "true"));
         return new JsonWebTokenHandler().CreateToken(new SecurityTokenDescriptor
         {
-            Subject = new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, appId.ToString())]),
+            Subject = identity,
             SigningCredentials = new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(key)),
                 SecurityAlgorithms.HmacSha256)
         });

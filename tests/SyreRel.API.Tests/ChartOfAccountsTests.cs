@@ -95,7 +95,8 @@ public class ChartOfAccountsTests(ApiFactory factory)
         Assert.Equal((200, "اطلاعات با موفقیت ویرایش گردید"), (status, message));
         Assert.Equal("edited", await factory.WithContext(c => c.GeneralAccounts.Where(x => x.Id == generalId).Select(x => x.Title).SingleAsync()));
 
-        Assert.Equal(["کد گروه صحیح نمی باشد"], (await (await client.PutAsJsonAsync($"/api/generalAccount/{generalId}", Update(generalId, 987654))).Read()).Errors);
+        var foreignGroupId = (await Chart(ApiFactory.NewAppId())).GroupId;
+        Assert.Equal(["کد گروه صحیح نمی باشد"], (await (await client.PutAsJsonAsync($"/api/generalAccount/{generalId}", Update(generalId, foreignGroupId))).Read()).Errors);
         Assert.Equal(["کد ارسال شده صحیح نمی باشد"], (await (await client.PutAsJsonAsync($"/api/generalAccount/{generalId + 1}", Update(generalId, groupId))).Read()).Errors);
         Assert.Equal(["وارد کردن عنوان الزامی می باشد"], (await (await client.PutAsJsonAsync($"/api/generalAccount/{generalId}", Update(generalId, groupId, ""))).Read()).Errors);
         var other = factory.ClientFor(ApiFactory.NewAppId());

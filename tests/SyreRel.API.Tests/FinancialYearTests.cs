@@ -20,7 +20,8 @@ public class FinancialYearTests(ApiFactory factory)
         var (_, list, _, _) = await (await client.GetAsync("/api/FinancialYear")).Read();
         Assert.Equal("1403", Assert.Single(list.EnumerateArray()).GetProperty("title").GetString());
 
-        var update = new { id, title = "1403 edited", startDate = "2024-03-20", endDate = "2025-03-20" };
+        // The route names the year; a body without its id still updates it.
+        var update = new { title = "1403 edited", startDate = "2024-03-20", endDate = "2025-03-20" };
         var (_, _, _, message) = await (await client.PutAsJsonAsync($"/api/FinancialYear/{id}", update)).Read();
         Assert.Equal("اطلاعات با موفقیت ویرایش گردید", message);
 

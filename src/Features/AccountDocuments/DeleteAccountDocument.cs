@@ -37,8 +37,9 @@ public static class DeleteAccountDocument
                     if (accountDocument.Status == AccountDocumentStatus.Permanent)
                         return BadRequest("اسناد حسابداری پس از قطعی شدن قابل حذف نیستند");
 
-                    httpContext.Request.Headers.TryGetValue("FromApp", out var isFromApp);
-                    bool.TryParse(isFromApp.ToString(), out var fromApp);
+                    // Only a token the sign-in service issued to the app itself carries FromApp.
+                    var isFromApp = httpContext.User.FindFirst("FromApp")?.Value;
+                    bool.TryParse(isFromApp, out var fromApp);
 
                     if (accountDocument.Type == DocumentType.Automatic && !fromApp)
                         return BadRequest("سند های اتوماتیک قابل حذف نیستند");

@@ -86,8 +86,9 @@ public class UpdateAccountDocument
             if (document.Status == AccountDocumentStatus.Permanent)
                 return BadRequest("اسناد حسابداری پس از قطعی شدن قابل حذف نیستند");
 
-            httpContext.Request.Headers.TryGetValue("FromApp", out var fromApp);
-            bool.TryParse(fromApp.ToString(), out var fromAppHeaderResult);
+            // Only a token the sign-in service issued to the app itself carries FromApp.
+            var fromApp = httpContext.User.FindFirst("FromApp")?.Value;
+            bool.TryParse(fromApp, out var fromAppHeaderResult);
 
             if (document.Type == DocumentType.Automatic && !fromAppHeaderResult)
                 return BadRequest("سند های اتوماتیک قابل ویرایش نیستند");

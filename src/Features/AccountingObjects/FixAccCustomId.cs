@@ -97,6 +97,7 @@ public static class FixAccCustomId
 
                         return Results.Ok();
                     })
+                .RequireAuthorization()
                 .WithTags("Accounting Objects");
         }
     }

@@ -68,7 +68,7 @@ public static class UpdateFinancialYear
                         lstFinancialYears.ForEach(x => x.IsActive = false);
                     }
 
-                    data = request.Adapt(data);
+                    data = (request with { Id = id }).Adapt(data);
                     await repo.UpdateAsync(data, true);
 
                     return Ok("اطلاعات با موفقیت ویرایش گردید");

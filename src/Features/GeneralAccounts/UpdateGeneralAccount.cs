@@ -65,9 +65,10 @@ public static class UpdateGeneralAccount
                 {
                     return BadRequest("تنها حساب هایی که توسط این مرکز ایجاد شده اند قابل ویرایش می باشند");
                 }
-                // AllAsync is true when no group has the requested GroupId, including when the
-                // group table is empty. That case is rejected.
-                var group = await accGroupRepo.Query.AllAsync(x => x.Id != request.GroupId);
+                // AllAsync is true when no group of this app, or shared by every app, has the
+                // requested GroupId, including when there is none. That case is rejected.
+                var group = await accGroupRepo.Query.Where(x => x.AppId == null || x.AppId == appId)
+                    .AllAsync(x => x.Id != request.GroupId);
                 if(group)
                 {
                     return BadRequest("کد گروه صحیح نمی باشد");
