@@ -29,8 +29,10 @@ namespace SyreRel.API.Services
         {
             ArgumentNullException.ThrowIfNull(request);
             // Update is validated through the create overload, so only the parent check runs; a
-            // parent equal to the unit's own Id passes.
+            // unit cannot be its own parent.
             await ValidateAsync(request);
+            if (request.ParentId == request.Id)
+                throw new BadRequestException("کد سرگروه صحیح نمی باشد");
 
             var oldMaterialUnitType = await context.MaterialUnitTypes.FirstOrDefaultAsync(x => x.Id == request.Id);
             if (oldMaterialUnitType == null)

@@ -35,10 +35,7 @@ public class WareHouseReleaseService : IWareHouseReleaseService
 
         // When useTransaction is false, the caller owns the surrounding transaction, and nothing
         // is committed or disposed here.
-        IDbContextTransaction? transaction = null;
-        
-        if(useTransaction)
-            transaction = await _context.Database.BeginTransactionAsync();
+        await using var transaction = useTransaction ? await _context.Database.BeginTransactionAsync() : null;
 
         var data = request.Adapt<WareHouseRelease>();
 
@@ -191,10 +188,10 @@ public class WareHouseReleaseService : IWareHouseReleaseService
                     switch (request.OrderType.Value)
                     {
                         case Common.Order_Type.Ascending:
-                            query = query.OrderBy(_ => _.AccountDocumentId);
+                            query = query.OrderBy(_ => _.Id);
                             break;
                         case Common.Order_Type.Descending:
-                            query = query.OrderByDescending(_ => _.AccountDocumentId);
+                            query = query.OrderByDescending(_ => _.Id);
                             break;
                     }
 
@@ -244,10 +241,7 @@ public class WareHouseReleaseService : IWareHouseReleaseService
         var data = await _context.WareHouseReleases.Include(x => x.Items).FirstOrDefaultAsync(x => x.Id == id);
         if (data is null) throw new BadRequestException("اطلاعات درخواستی یافت نشد");
 
-        IDbContextTransaction? transaction = null;
-        
-        if (useTransaction)
-            transaction = await _context.Database.BeginTransactionAsync();
+        await using var transaction = useTransaction ? await _context.Database.BeginTransactionAsync() : null;
 
         foreach (var item in data.Items.ToList())
         {

@@ -234,7 +234,7 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
                 Payments = [],
                 PurchaseDate = DateTime.Now,
                 WareHouseId = warehouseRotation.WarehouseId, WarehouseRotationId = wareHouseRotationId,
-                PurchaseFactorDetails = warehouseRotation.Materials.Select(a => new PurchaseFactorDetailDto()
+                PurchaseFactorDetails = [new PurchaseFactorDetailDto()
                 {
                     SubUnitCount = rotationMaterial.AdditionCount,
                     MaterialId = rotationMaterial.MaterialId,
@@ -242,7 +242,7 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
                     SubUnitPurchasePrice = rotationMaterial.UnitPrice!.Value,
                     Discount = 0,
                     SubUnitSalePrice = 0
-                }).ToList()
+                }]
             };
         }
 

@@ -56,7 +56,7 @@ public class MaterialInsuranceAmountTests(ApiFactory factory)
         {
             c.Add(new MaterialCustomId { MaterialId = stocked, CustomId = 9001 });
             foreach (var (materialId, supplement) in new[] { (stocked, (int?)3), (other, null) })
-                c.Add(new MaterialInsuranceAmount { MaterialId = materialId, InsuranceId = insuranceId, InsuranceName = "base", SupplementInsuranceId = supplement, SupplementInsuranceName = "s" });
+                c.Add(new MaterialInsuranceAmount { MaterialId = materialId, InsuranceId = insuranceId, InsuranceName = "base", SupplementInsuranceId = supplement, SupplementInsuranceName = supplement is null ? null : "s" });
             return await c.SaveChangesAsync();
         });
         using var scope = factory.ScopeFor(1);

@@ -28,7 +28,12 @@ public class MaterialUnitTests(ApiFactory factory)
 
         await service.UpdateAsync(new UpdateMaterialUnitTypeRequest { Id = child.Id, Title = "pill", ParentId = root.Id });
         Assert.Equal("pill", (await service.GetByIdAsync(child.Id)).Title);
+        error = await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAsync(new UpdateMaterialUnitTypeRequest { Id = child.Id, Title = "pill", ParentId = child.Id }));
+        Assert.Equal("کد سرگروه صحیح نمی باشد", error.Message);
 
+        await service.ToggleAsync(child.Id);
+        Assert.Empty(Assert.Single(await service.GetSelectListAsync(), x => x.Id == root.Id).Children);
+        await service.ToggleAsync(child.Id);
         await service.ToggleAsync(root.Id);
         Assert.True((await service.GetByIdAsync(root.Id)).IsDelete);
         Assert.DoesNotContain(await service.GetSelectListAsync(), x => x.Id == root.Id);

@@ -58,7 +58,7 @@ public class MaterialInsuranceAmount : BaseCenterEntity
     /// <summary>
     /// Names are stored as text beside the ids.
     /// </summary>
-    public string SupplementInsuranceName { get; set; }
+    public string? SupplementInsuranceName { get; set; }
     public string InsuranceName { get; set; }
     /// <summary>
     /// Nullable, unlike PaymentMethod for the base insurance.

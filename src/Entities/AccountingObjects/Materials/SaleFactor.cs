@@ -101,7 +101,6 @@ public class SaleFactor : BaseCenterEntity
     public DateTime? PrescriptionValidityDate { get; set; }
     public DateTime? PrescriptionDeliveredDate { get; set; }
 
-    [MaxLength(100)]
     public DateTime? BookletValidityDate { get; set; }
 
     [MaxLength(100)]
