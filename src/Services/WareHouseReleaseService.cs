@@ -1,6 +1,5 @@
 using Mapster;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.EntityFrameworkCore.Storage;
 using SyreRel.API.Data;
 using SyreRel.Api.DTOs.Requests.Material;
 using SyreRel.Api.DTOs.Requests.WareHouseRelease;
@@ -82,7 +81,6 @@ public class WareHouseReleaseService : IWareHouseReleaseService
         if(transaction is not null)
         {
             await transaction.CommitAsync();
-            await transaction.DisposeAsync();
         }
  
         return data;
@@ -265,7 +263,6 @@ public class WareHouseReleaseService : IWareHouseReleaseService
         if(transaction is not null)
         {
             await transaction.CommitAsync();
-            await transaction.DisposeAsync();   
         }
     }
 
