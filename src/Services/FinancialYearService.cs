@@ -37,15 +37,15 @@ public class FinancialYearService : IFinancialYearService
         }
 
         // ToGregorianDateTime returns a nullable; .Value below throws if a string fails to parse.
-        var toMaladiDate = PersianDateTimeUtils.ToGregorianDateTime(startDateShamsi);
-        var toMaladiDate2 = PersianDateTimeUtils.ToGregorianDateTime(endDateShamsi);
+        var startDate = PersianDateTimeUtils.ToGregorianDateTime(startDateShamsi);
+        var endDate = PersianDateTimeUtils.ToGregorianDateTime(endDateShamsi);
 
         fyear = new AccountingFinancialYear()
         {
             AppId = appId,
             Title = $"سال {financialYear}",
-            StartDate = toMaladiDate.Value,
-            EndDate = toMaladiDate2.Value,
+            StartDate = startDate.Value,
+            EndDate = endDate.Value,
             IsActive = true,
         };
 

@@ -130,7 +130,7 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context,
 
         var response = items.Adapt<List<MaterialInsuranceAmountResponse>>();
 
-        var MaterialInsuranceAmountsUsagesCounts = await GetMaterialInsuranceAmountsUsagesCountAsync();
+        var usagesCounts = await GetMaterialInsuranceAmountsUsagesCountAsync();
         // Each row triggers its own price lookup and stock inquiry, so the cost grows with the
         // number of rows.
         foreach (var item in response ?? new())
@@ -142,7 +142,7 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context,
                 OfficeId = dto.OfficeId
             });
             item.WareHouseInventoryCount = await _warehouseService.InventoryInquiryByCentersAsync(item.MaterialId, dto.WareHouseId);
-            if (MaterialInsuranceAmountsUsagesCounts.TryGetValue(item.Id, out int value))
+            if (usagesCounts.TryGetValue(item.Id, out int value))
                 item.UsagesCount = value;
         }
 

@@ -225,20 +225,20 @@ public class MaterialService : IMaterialService
                 ClinicId = request.ClinicId,
                 OfficeId = request.OfficeId,
             });
-            var query1 = _context.PurchaseFactorDetails.Where(x => x.MaterialId == item.MaterialId);
+            var purchaseDetails = _context.PurchaseFactorDetails.Where(x => x.MaterialId == item.MaterialId);
 
             if (request.From != null)
             {
-                query1 = query1.Where(x => x.ExpirationDate >= request.From.Value);
+                purchaseDetails = purchaseDetails.Where(x => x.ExpirationDate >= request.From.Value);
             }
             if (request.UpTo != null)
             {
-                query1 = query1.Where(x => x.ExpirationDate <= request.UpTo.Value);
+                purchaseDetails = purchaseDetails.Where(x => x.ExpirationDate <= request.UpTo.Value);
             }
 
             // The dates come from every purchase invoice line for the material, not just this
             // warehouse's lines. The optional From and UpTo bounds are both inclusive.
-            item.ExpireDates = await query1.Select(x => x.ExpirationDate).ToListAsync();
+            item.ExpireDates = await purchaseDetails.Select(x => x.ExpirationDate).ToListAsync();
         }
         var count = allItems.Count;
         // Rounds up so a partial last page counts as a page: 45 rows at size 20 give 3 pages.

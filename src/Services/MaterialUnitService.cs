@@ -118,8 +118,8 @@ namespace SyreRel.API.Services
             // A null ParentId means a root unit and needs no lookup.
             if (request.ParentId != null)
             {
-                var isExistParant = await context.MaterialUnitTypes.AnyAsync(x => x.Id == request.ParentId.Value);
-                if (!isExistParant)
+                var parentExists = await context.MaterialUnitTypes.AnyAsync(x => x.Id == request.ParentId.Value);
+                if (!parentExists)
                     throw new BadRequestException("کد سرگروه صحیح نمی باشد");
             }
         }

@@ -20,12 +20,12 @@ public class WarehouseService(ApplicationDbContext context) : IWarehouseService
 	public async Task<Warehouse> AddAsync(CreateWareHouseDto createWareHouseDto)
 	{
 		// The entity is returned after saving, so callers get the database-generated Id.
-		var createMaintenance = createWareHouseDto.Adapt<Warehouse>();
+		var wareHouse = createWareHouseDto.Adapt<Warehouse>();
 
-		await _context.Warehouse.AddAsync(createMaintenance);
+		await _context.Warehouse.AddAsync(wareHouse);
 		await _context.SaveChangesAsync();
 
-		return createMaintenance;
+		return wareHouse;
 	}
 
 	public async Task UpdateAsync(EditWareHouseDto editWareHouseDto)

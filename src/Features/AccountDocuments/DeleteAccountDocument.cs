@@ -38,10 +38,10 @@ public static class DeleteAccountDocument
                         return BadRequest("اسناد حسابداری پس از قطعی شدن قابل حذف نیستند");
 
                     // Only a token the sign-in service issued to the app itself carries FromApp.
-                    var isFromApp = httpContext.User.FindFirst("FromApp")?.Value;
-                    bool.TryParse(isFromApp, out var fromApp);
+                    var fromApp = httpContext.User.FindFirst("FromApp")?.Value;
+                    bool.TryParse(fromApp, out var isFromApp);
 
-                    if (accountDocument.Type == DocumentType.Automatic && !fromApp)
+                    if (accountDocument.Type == DocumentType.Automatic && !isFromApp)
                         return BadRequest("سند های اتوماتیک قابل حذف نیستند");
 
                     await transactionRepo.RemoveRangeAsync(accountDocument.Transactions, saveNow: false);

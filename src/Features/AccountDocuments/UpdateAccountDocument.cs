@@ -88,9 +88,9 @@ public class UpdateAccountDocument
 
             // Only a token the sign-in service issued to the app itself carries FromApp.
             var fromApp = httpContext.User.FindFirst("FromApp")?.Value;
-            bool.TryParse(fromApp, out var fromAppHeaderResult);
+            bool.TryParse(fromApp, out var isFromApp);
 
-            if (document.Type == DocumentType.Automatic && !fromAppHeaderResult)
+            if (document.Type == DocumentType.Automatic && !isFromApp)
                 return BadRequest("سند های اتوماتیک قابل ویرایش نیستند");
             
             var creatorId = document.CreatorId;

@@ -48,20 +48,20 @@ public static class FixAccCustomId
                                     {
                                         var transactions = context.AccountTransactions.Where(x =>
                                             x.AccountingObjectId == id);
-                                        foreach (var transaction1 in transactions)
+                                        foreach (var accountTransaction in transactions)
                                         {
-                                            transaction1.CustomId = customId;
-                                            context.AccountTransactions.Update(transaction1);
+                                            accountTransaction.CustomId = customId;
+                                            context.AccountTransactions.Update(accountTransaction);
                                         }
 
                                         await context.SaveChangesAsync();
 
-                                        var trash = context.AccountTransactionsTracking.Where(x =>
+                                        var trackings = context.AccountTransactionsTracking.Where(x =>
                                             x.AccountTransactionObjectId == id);
-                                        foreach (var tr in trash)
+                                        foreach (var tracking in trackings)
                                         {
-                                            tr.CustomObjectId = customId;
-                                            context.AccountTransactionsTracking.Update(tr);
+                                            tracking.CustomObjectId = customId;
+                                            context.AccountTransactionsTracking.Update(tracking);
                                         }
 
                                         await context.SaveChangesAsync();

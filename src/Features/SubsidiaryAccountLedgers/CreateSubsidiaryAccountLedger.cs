@@ -28,12 +28,12 @@ public static class CreateSubsidiaryAccountLedger
                         // AllAsync with != is true when no row has this id, including when the
                         // table is empty, so an unknown id is rejected. Neither check filters by
                         // tenant.
-                        var check = await subRepo.Query.AllAsync(s => s.Id != request.SubsidiaryAccountId);
-                        if (check) return BadRequest("کد معین صحیح نمی باشد");
+                        var subsidiaryAccountMissing = await subRepo.Query.AllAsync(s => s.Id != request.SubsidiaryAccountId);
+                        if (subsidiaryAccountMissing) return BadRequest("کد معین صحیح نمی باشد");
 
 
-                        var check2 = await gRepo.Query.AllAsync(s => s.Id != request.GeneralAccountId);
-                        if (check2) return BadRequest($"کد {request.GeneralAccountId} در حساب های کل صحیح نمی باشد");
+                        var generalAccountMissing = await gRepo.Query.AllAsync(s => s.Id != request.GeneralAccountId);
+                        if (generalAccountMissing) return BadRequest($"کد {request.GeneralAccountId} در حساب های کل صحیح نمی باشد");
 
 
                         var ledger = new SubsidiaryAccountLedger()
