@@ -174,8 +174,7 @@ public class AccountDocumentService(IValidator<CreateAccountDocumentDto> validat
 
         // Documents of other tenants are treated as not found, and the same message is used.
         if (item == null) throw new BadRequestException("اطلاعات درخواستی یافت نشد");
-        var result = item.Adapt<AccountingDocumentResponse?>();
-        return result;
+        return item.Adapt<AccountingDocumentResponse?>();
     }
 
 }

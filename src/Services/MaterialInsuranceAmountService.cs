@@ -199,7 +199,7 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context,
     /// </summary>
     internal static long GetInsuranceFullPercentageAmount(long price, decimal percentage)
     {
-        return ((percentage * (decimal)price) / 100).ToRoundMoney();
+        return ((percentage * price) / 100).ToRoundMoney();
     }
     /// <summary>
     /// Returns the percentage share, limited to paymentCeiling.

@@ -242,7 +242,7 @@ public class MaterialService : IMaterialService
         }
         var count = allItems.Count;
         // Rounds up so a partial last page counts as a page: 45 rows at size 20 give 3 pages.
-        var totalPageCount = (int)Math.Ceiling((double)count / (double)request.PageSize!.Value);
+        var totalPageCount = (int)Math.Ceiling((double)count / request.PageSize!.Value);
         return new PagedList<GetWareHouseMaterialResponse>
         {
             List = result,

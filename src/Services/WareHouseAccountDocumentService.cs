@@ -202,7 +202,7 @@ public class WareHouseAccountDocumentService : Api.Interfaces.IWareHouseAccountD
                 {
                     // A price supplied on the item is used as is and skips the purchase lookup
                     // entirely.
-                    cost += ((decimal)item.UnitPrice.Value * item.Count).ToRoundMoney();
+                    cost += (item.UnitPrice.Value * item.Count).ToRoundMoney();
                     continue;
                 }
                 

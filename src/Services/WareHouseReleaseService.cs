@@ -375,7 +375,7 @@ public class WareHouseReleaseService : IWareHouseReleaseService
                 // UnitPrice of 2500 with a Count of 4 adds 10000.
                 if (item.UnitPrice.HasValue)
                 {
-                    cost += ((decimal)item.UnitPrice.Value * item.Count).ToRoundMoney();
+                    cost += (item.UnitPrice.Value * item.Count).ToRoundMoney();
                     continue;
                 }
 

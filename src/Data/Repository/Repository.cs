@@ -62,8 +62,7 @@ public class Repository<T>(ApplicationDbContext context) : IRepository<T> where 
     /// </summary>
     public async Task<T> GetByIdAsync(params object[] ids)
     {
-        var entity = await Context.Set<T>().FindAsync(ids);
-        return entity;
+        return await Context.Set<T>().FindAsync(ids);
     }
 
 
