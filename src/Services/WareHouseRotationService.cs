@@ -59,7 +59,7 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
         // Start a database transaction to ensure consistency
         await using var transaction = await context.Database.BeginTransactionAsync();
 
-        // Step 1: Validate the request
+        // Validate the request
         await ValidateAsync(request);
 
         // Runs before the entity is loaded, so a stock-taking with linked purchase receipts is
@@ -67,11 +67,11 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
         await ValidateDeleteOrUpdateAsync(request.Id);
 
 
-        // Step 2: Fetch the existing WarehouseRotation entity
+        // Fetch the existing WarehouseRotation entity
         var warehouseRotation = await context.WarehouseRotations.Include(x => x.Materials)
             .FirstOrDefaultAsync(x => x.Id == request.Id);
 
-        // Step 3: Throw an exception if the entity is not found
+        // Throw an exception if the entity is not found
         if (warehouseRotation == null)
         {
             throw new BadRequestException("اطلاعات انبارگردانی یافت نشد");
@@ -95,10 +95,10 @@ public class WareHouseRotationService(ApplicationDbContext context) : IWareHouse
         await ProcessAdditionAsync(warehouseRotation, warehouseRotation.Id);
         await ProcessDeductionAsync(warehouseRotation, warehouseRotation.Id);
 
-        // Step 9: Commit the transaction
+        // Commit the transaction
         await transaction.CommitAsync();
 
-        // Step 10: Return the updated entity
+        // Return the updated entity
         return warehouseRotation;
     }
 

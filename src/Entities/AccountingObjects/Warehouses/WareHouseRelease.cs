@@ -28,7 +28,7 @@ public class WareHouseRelease : BaseCenterEntity
     /// </summary>
     public List<WarehouseTransaction> Items { get; set; }
 
-    #region MyRegion
+    #region Links
     /// <summary>
     /// Null when no accounting document is linked.
     /// </summary>
