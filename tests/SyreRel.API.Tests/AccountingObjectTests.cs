@@ -12,7 +12,7 @@ public class AccountingObjectTests(ApiFactory factory)
 {
     private const string FixRoute = "/api/AccountingObject/FixCustomId/9DB6B97F-F0DF-42E1-A8EE-3990D33D9596";
 
-    private Task<int> AccountingObject(int appId, int? customId = null, int documentId = 0) => factory.WithContext(async c =>
+    public static Task<int> AccountingObject(ApiFactory factory, int appId, int? customId = null, int documentId = 0) => factory.WithContext(async c =>
     {
         var accountingObject = new AccountingObject { AppId = appId, Name = "o", CustomId = customId, DocumentId = documentId };
         c.Add(accountingObject);
@@ -44,7 +44,7 @@ public class AccountingObjectTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var client = factory.ClientFor(appId);
-        var objectId = await AccountingObject(appId);
+        var objectId = await AccountingObject(factory, appId);
         await PostDocument(client, objectId, 500, (int)AccountTransactionType.Debtor);
         await PostDocument(client, objectId, 120, (int)AccountTransactionType.Creditor);
 
@@ -60,7 +60,7 @@ public class AccountingObjectTests(ApiFactory factory)
     public async Task Delete_removes_the_object_with_its_subsidiary_links()
     {
         var appId = ApiFactory.NewAppId();
-        var objectId = await AccountingObject(appId);
+        var objectId = await AccountingObject(factory, appId);
         await factory.WithContext(async c =>
         {
             c.Add(new AccountingObjectSubsidiaryAccount { AccountingObjectId = objectId, SubsidiaryAccountId = AccountingHelper.InventorySubId });
@@ -94,7 +94,7 @@ public class AccountingObjectTests(ApiFactory factory)
         var ids = new List<int>();
         foreach (var row in rows)
         {
-            var id = await AccountingObject(row.AppId, row.Number, row.DocumentId);
+            var id = await AccountingObject(factory, row.AppId, row.Number, row.DocumentId);
             ids.Add(id);
             await factory.WithContext(async c =>
             {
@@ -122,7 +122,7 @@ public class AccountingObjectTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var client = factory.ClientFor(appId);
-        var objectId = await AccountingObject(appId, 7);
+        var objectId = await AccountingObject(factory, appId, 7);
         var documentId = await PostDocument(client, objectId, 10, 1);
         await factory.WithContext(c => c.AccountingObjects.Where(x => x.Id == objectId).ExecuteUpdateAsync(s => s.SetProperty(x => x.DocumentId, documentId)));
         await factory.WithContext(c => c.AccountTransactions.Where(x => x.AccountingObjectId == objectId).ExecuteUpdateAsync(s => s.SetProperty(x => x.CustomId, 7)));

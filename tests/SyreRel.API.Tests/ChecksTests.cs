@@ -8,14 +8,6 @@ namespace SyreRel.API.Tests;
 [Collection(ApiCollection.Name)]
 public class ChecksTests(ApiFactory factory)
 {
-    private Task<int> AccountingObject(int appId) => factory.WithContext(async c =>
-    {
-        var accountingObject = new AccountingObject { AppId = appId, Name = "bank" };
-        c.Add(accountingObject);
-        await c.SaveChangesAsync();
-        return accountingObject.Id;
-    });
-
     private static object Check(int objectId, string number = "1001", int? status = 1, string title = "rent", string issue = "2025-01-10") =>
         new { title, checkType = 1, issueDate = issue, dueDate = "2025-02-10", checkNumber = number, amount = 900, accountingObjectId = objectId, status };
 
@@ -37,7 +29,7 @@ public class ChecksTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var client = factory.ClientFor(appId);
-        var objectId = await AccountingObject(appId);
+        var objectId = await AccountingObjectTests.AccountingObject(factory, appId);
 
         var id = await Create(client, Check(objectId));
         var (_, page, _, _) = await (await client.GetAsync("/api/Check")).Read();
@@ -59,8 +51,8 @@ public class ChecksTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var client = factory.ClientFor(appId);
-        var objectId = await AccountingObject(appId);
-        var othersObject = await AccountingObject(ApiFactory.NewAppId());
+        var objectId = await AccountingObjectTests.AccountingObject(factory, appId);
+        var othersObject = await AccountingObjectTests.AccountingObject(factory, ApiFactory.NewAppId());
 
         Assert.Contains("وارد کردن عنوان الزامی می باشد", (await (await client.PostAsJsonAsync("/api/Check", Check(objectId, title: ""))).Read()).Errors);
         Assert.Equal(400, (await (await client.PostAsJsonAsync("/api/Check", Check(objectId, status: 3))).Read()).Status);
@@ -72,8 +64,8 @@ public class ChecksTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var client = factory.ClientFor(appId);
-        var objectId = await AccountingObject(appId);
-        var otherObjectId = await AccountingObject(appId);
+        var objectId = await AccountingObjectTests.AccountingObject(factory, appId);
+        var otherObjectId = await AccountingObjectTests.AccountingObject(factory, appId);
         var first = await Create(client, Check(objectId, "1001", 1, issue: "2025-01-10"));
         var second = await Create(client, Check(objectId, "2002", 2, issue: "2025-01-11"));
         var third = await Create(client, Check(otherObjectId, "3001", 1, issue: "2025-01-12"));
@@ -96,7 +88,7 @@ public class ChecksTests(ApiFactory factory)
     {
         var appId = ApiFactory.NewAppId();
         var client = factory.ClientFor(appId);
-        var id = await Create(client, Check(await AccountingObject(appId)));
+        var id = await Create(client, Check(await AccountingObjectTests.AccountingObject(factory, appId)));
         await factory.WithContext(async c =>
         {
             c.Add(new AccountDocument { AppId = appId, Checks = [new AccountDocumentCheck { CheckId = id }] });
